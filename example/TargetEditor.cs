@@ -44,7 +44,7 @@ namespace Example
         /// <summary>The root dialog with the analytics page; its PropertyBag holds the target's attributes.</summary>
         public Dialog CreateAnalyticsDialog(out LiveHelpTargetDialogPage page)
         {
-            Dialog root = new Dialog { Text = "Target Properties", ClientSize = new Size(600, 720) };
+            Dialog root = new Dialog { Text = "Target Properties", ClientSize = new Size(600, 1000) };
             Panel content = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
             FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
             Button cancel = new Button { Name = "mCancel", Text = SharedStrings.DialogCancel, DialogResult = DialogResult.Cancel };

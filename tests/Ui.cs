@@ -108,6 +108,19 @@ namespace LiveHelp.Tests
 
         public static string TargetFile;
 
+        /// <summary>A fresh Pulse/Feedback server stand-in on a free port, seeded from its data file.</summary>
+        public static PulseServer.PulseServer Server(out string root)
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            PulseServer.PulseServer server = new PulseServer.PulseServer(port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.xml"));
+            server.Start();
+            root = "http://127.0.0.1:" + port;
+            return server;
+        }
+
         /// <summary>A target editor over copies of the example's files, with the given target attributes.</summary>
         public static TargetEditor Editor(string attributes = "Type=\"HTML5\"")
         {

@@ -181,9 +181,9 @@ namespace TELTATRO.AppKit
 
         void Application_Idle(object sender, EventArgs e)
         {
-            if (Visible && !IsDisposed)
+            if (mRoot == null && Visible && !IsDisposed)
             {
-                UpdateUI(null);
+                OnUpdateUI(null);
             }
         }
 
