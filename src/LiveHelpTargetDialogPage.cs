@@ -1369,7 +1369,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                 DialogResult result = dialog.Run(this);
                 // The dialog may have created or deleted communities, so its document replaces the
                 // cached one. An empty <Communities /> stands in when none came back, so the list
-                // rebuild below never sees null.
+                // rebuild never sees null.
                 if (dialog.Document != null)
                 {
                     mCommunitiesDoc = dialog.Document;
@@ -1379,14 +1379,16 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                     mCommunitiesDoc = new XmlDocument();
                     mCommunitiesDoc.InnerXml = "<Communities />";
                 }
+
+                // The list is rebuilt first, so a community added in the dialog can become the key.
+                InitCommunitiesList(mCommunitiesDoc, username);
+
                 // Only an OK result adopts the community picked in the dialog as the key.
                 if (result == DialogResult.OK)
                 {
                     sync_attribute_LiveHelpKey.Text = dialog.SelectedCommunity;
                     RunOperation(sync_attribute_LiveHelpKey);
                 }
-
-                InitCommunitiesList(mCommunitiesDoc, username);
             }
 
         }

@@ -27,7 +27,8 @@ namespace LiveHelp.Tests
                     () => { ChooseProvider(page, LiveHelpServerType.PulseOrFeedback); return true; },
                     () => { pulseServerBox = Get<GroupBox>(page, "mServerBox").Visible; pulseCloudPanel = Get<Control>(page, "mCentralPanel").Visible; return true; },
                     () => { ChooseProvider(page, LiveHelpServerType.MadCloud); return true; },
-                    () => { cloudPanel = Get<Control>(page, "mCentralPanel").Visible; cloudServerBox = Get<GroupBox>(page, "mServerBox").Visible; root.Close(); return true; });
+                    () => { cloudPanel = Get<Control>(page, "mCentralPanel").Visible; cloudServerBox = Get<GroupBox>(page, "mServerBox").Visible; return true; },
+                    CloseWhenIdle(root));
                 root.Run(editor);
                 Assert.Equal(new[] { "None", "MadCloud", "PulseOrFeedback" }, Providers(page));
                 Assert.True(pulseServerBox);
@@ -45,7 +46,7 @@ namespace LiveHelp.Tests
                 var editor = Editor("Type=\"HtmlHelp\" LiveHelpType=\"MadCloud\"");
                 editor.Show();
                 Dialog root = editor.CreateAnalyticsDialog(out LiveHelpTargetDialogPage page);
-                Play(() => page.Visible, () => { root.Close(); return true; });
+                Play(() => page.Visible, CloseWhenIdle(root));
                 root.Run(editor);
                 Assert.Equal(new[] { "None", "PulseOrFeedback" }, Providers(page));
                 Assert.Equal(LiveHelpServerType.None, page.AnalyticsServer);
@@ -80,7 +81,7 @@ namespace LiveHelp.Tests
                     var editor = Editor("Type=\"" + type + "\" LiveHelpType=\"PulseOrFeedback\"");
                     editor.Show();
                     Dialog root = editor.CreateAnalyticsDialog(out LiveHelpTargetDialogPage page);
-                    Play(() => page.Visible, () => { ((ITargetFileAnalyticsProvider)page).ResetAnalyticsValues(); root.Close(); return true; });
+                    Play(() => page.Visible, () => { ((ITargetFileAnalyticsProvider)page).ResetAnalyticsValues(); return true; }, CloseWhenIdle(root));
                     root.Run(editor);
                     Assert.Equal(expected, page.AnalyticsServer);
                 }

@@ -12,7 +12,7 @@ namespace LiveHelp.Tests
     public class PulseTests
     {
         /// <summary>Opens the page on the Pulse/Feedback provider with url typed in, then plays steps.</summary>
-        static LiveHelpTargetDialogPage OpenServer(string url, params Func<LiveHelpTargetDialogPage, bool>[] steps)
+        internal static LiveHelpTargetDialogPage OpenServer(string url, params Func<LiveHelpTargetDialogPage, bool>[] steps)
         {
             var editor = Editor();
             editor.Show();
@@ -22,12 +22,12 @@ namespace LiveHelp.Tests
                     ChooseProvider(page, LiveHelpServerType.PulseOrFeedback);
                     Get<ComboBox>(page, "sync_attribute_LiveHelpServer").Text = url;
                     return true;
-                } }.Concat(steps.Select(s => (Func<bool>)(() => s(page)))).Concat(new Func<bool>[] { () => { root.Close(); return true; } }).ToArray());
+                } }.Concat(steps.Select(s => (Func<bool>)(() => s(page)))).Concat(new Func<bool>[] { () => Settled(page), CloseWhenIdle(root) }).ToArray());
             root.Run(editor);
             return page;
         }
 
-        static bool LogIn(string user, string password)
+        internal static bool LogIn(string user, string password)
         {
             LoginDialog login = Top<LoginDialog>();
             if (login == null)
@@ -40,7 +40,10 @@ namespace LiveHelp.Tests
             return true;
         }
 
-        static string Text(Control page, string name) => Get<Control>(page, name).Text;
+        /// <summary>No configuration download or progress dialog is running.</summary>
+        internal static bool Settled(Control page) => Text(page, "mDownloadingInformation") != "Downloading configuration..." && Top<ThreadProgressDialog>() == null && page.Enabled;
+
+        internal static string Text(Control page, string name) => Get<Control>(page, name).Text;
 
         [Fact]
         public void PulseLoginListsCommunitiesChoosesOneAndLogsOut()
@@ -60,6 +63,11 @@ namespace LiveHelp.Tests
                             user = Text(p, "mCurrentLogin");
                             Choose(p, Get<ComboBox>(p, "mCommunityList"), i => i.Label == "Support");
                             key = Text(p, "sync_attribute_LiveHelpKey");
+                            return true;
+                        },
+                        Settled,
+                        p =>
+                        {
                             p.RunOperation(Get<Button>(p, "mForgetLogin"));
                             afterLogout = Get<ComboBox>(p, "mCommunityList").Items.Cast<DialogItem>().Select(i => i.Label).ToArray();
                             return true;

@@ -52,41 +52,61 @@ namespace LiveHelp.Tests
             }
             if (error != null)
             {
-                throw new Exception(error.Message, error);
+                throw new Exception(error.Message + " | messages: " + string.Join(" / ", Messages), error);
             }
         }
 
-        /// <summary>Plays steps from a timer; each step is retried until it returns true. Fails after 30 s.</summary>
+        /// <summary>
+        /// Plays steps from a timer, one a tick; each step is retried until it returns true. A step
+        /// that opens a modal dialog blocks, and the next steps go on from the dialog's own loop.
+        /// After 30 s every open form is closed.
+        /// </summary>
         public static void Play(params Func<bool>[] steps)
         {
             int index = 0;
             DateTime deadline = DateTime.Now.AddSeconds(30);
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
+            void Next()
             {
-                if (index < steps.Length && DateTime.Now > deadline)
+                // A fresh timer for each tick: a timer whose handler is blocked in a modal loop does not tick again.
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 20 };
+                timer.Tick += (s, e) =>
                 {
-                    timer.Stop();
-                    string open = string.Join(", ", System.Windows.Forms.Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name));
-                    Messages.Add("TIMEOUT at step " + index + " (" + open + ")");
-                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Reverse().ToList())
+                    timer.Dispose();
+                    if (index >= steps.Length)
                     {
-                        form.Close();
+                        return;
                     }
-                    return;
-                }
-                timer.Stop();
-                while (index < steps.Length && steps[index]())
-                {
-                    index++;
-                }
-                if (index < steps.Length)
-                {
-                    timer.Start();
-                }
-            };
-            timer.Start();
+                    if (DateTime.Now > deadline)
+                    {
+                        lock (Messages) { Messages.Add("TIMEOUT at step " + index + " with " + string.Join(", ", System.Windows.Forms.Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name))); }
+                        foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Reverse().ToList())
+                        {
+                            form.Close();
+                        }
+                        return;
+                    }
+                    Next();
+                    int current = index++;
+                    if (!steps[current]() && index == current + 1)
+                    {
+                        index = current;
+                    }
+                };
+                timer.Start();
+            }
+            Next();
         }
+
+        /// <summary>A step that closes form once no modal dialog of its own runs (Mono ignores closing a form that a modal child disabled).</summary>
+        public static Func<bool> CloseWhenIdle(Form form) => () =>
+        {
+            if (!form.Enabled || Top<ThreadProgressDialog>() != null)
+            {
+                return false;
+            }
+            form.Close();
+            return true;
+        };
 
         public static T Top<T>() where T : Form => System.Windows.Forms.Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
 

@@ -163,6 +163,16 @@ namespace TELTATRO.AppKit
             OnAcceptInput(EventArgs.Empty);
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            // A closed dialog gets no more worker results.
+            foreach (Dialog dialog in new[] { this }.Concat(mPages))
+            {
+                dialog.mItemWorkers.Clear();
+            }
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);

@@ -39,18 +39,25 @@ namespace TELTATRO.AppKit
                 {
                     error = ex;
                 }
-                BeginInvoke((Action)(() =>
+                try
                 {
-                    if (!Visible)
+                    BeginInvoke((Action)(() =>
                     {
-                        return;
-                    }
-                    if (error != null)
-                    {
-                        UA.ReportException(error.Message);
-                    }
-                    DialogResult = error == null ? DialogResult.OK : DialogResult.Abort;
-                }));
+                        if (IsDisposed || DialogResult == DialogResult.Cancel)
+                        {
+                            return;
+                        }
+                        if (error != null)
+                        {
+                            UA.ReportException(error.Message);
+                        }
+                        DialogResult = error == null ? DialogResult.OK : DialogResult.Abort;
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                    // Cancelled and disposed before the job ended.
+                }
             });
             thread.IsBackground = true;
             thread.Start();

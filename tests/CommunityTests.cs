@@ -1,0 +1,154 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using TELTATRO.AppKit;
+using TELTATRO.LiveHelpFlareIntegrationKit;
+using Xunit;
+using static LiveHelp.Tests.PulseTests;
+using static LiveHelp.Tests.Ui;
+
+namespace LiveHelp.Tests
+{
+    public class CommunityTests
+    {
+        static string[] Rows(Control dialog) =>
+            Get<DataGridView>(dialog, "mCommunities").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "|" + r.Cells[1].Value).ToArray();
+
+        static bool EditCommunity(string name, string url)
+        {
+            var edit = Top<EditCommunityDialog>();
+            if (edit == null)
+            {
+                return false;
+            }
+            edit.NameText = name;
+            edit.Url = url;
+            Click(edit, "mOK");
+            return true;
+        }
+
+        [Fact]
+        public void ManageAddsCommunitiesRefusesDuplicatesAndOkMakesTheNewOneTheKey()
+        {
+            Run(() =>
+            {
+                using (var server = Server(out string url))
+                {
+                    server.PulseConfiguration.SetAttributeValue("Activated", "true");
+                    string[] rows = null;
+                    string key = null;
+                    OpenServer(url + "/pulse",
+                        p => LogIn("author", "author-pass"),
+                        p => Get<ComboBox>(p, "mCommunityList").Items.Count == 3,
+                        p => { Click(p, "mManageCommunity"); return true; },
+                        p => Top<LiveHelpManageCommunities>() != null,
+                        p => { Click(Top<LiveHelpManageCommunities>(), "mAdd"); return true; },
+                        p => EditCommunity("Support", ""),
+                        p => Said("A system with the name 'Support' already exists. Please enter a unique name."),
+                        p => { Click(Top<LiveHelpManageCommunities>(), "mAdd"); return true; },
+                        p => EditCommunity("Release 2", "http://127.0.0.1/help/r2"),
+                        p => Rows(Top<LiveHelpManageCommunities>()).Length == 3,
+                        p => { rows = Rows(Top<LiveHelpManageCommunities>()); Click(Top<LiveHelpManageCommunities>(), "mOk"); return true; },
+                        p => Top<LiveHelpManageCommunities>() == null,
+                        p => { key = Text(p, "sync_attribute_LiveHelpKey"); return true; });
+                    Assert.Contains("Release 2|http://127.0.0.1/help/r2", rows);
+                    Assert.Equal((string)server.Community("Release 2").Attribute("Key"), key);
+                }
+            });
+        }
+
+        [Fact]
+        public void ManageEditsAndDeletesAfterConfirmation()
+        {
+            Run(() =>
+            {
+                using (var server = Server(out string url))
+                {
+                    var client = new Service.FeedbackExplorer.Client.ServiceClient(url + "/pulse");
+                    using (var dialog = new LiveHelpManageCommunities
+                    {
+                        ServiceUrl = url + "/pulse", Document = client.GetCommunities("author", "author-pass"),
+                        Username = "author", Password = "author-pass", ServerVersion = 6,
+                        SelectedCommunity = (string)server.Community("Support").Attribute("Key")
+                    })
+                    {
+                        string[] edited = null;
+                        Play(() => dialog.Visible,
+                            () => { Click(dialog, "mEdit"); return true; },
+                            () => EditCommunity("Support Desk", "http://127.0.0.1/help/desk"),
+                            () => (edited = Rows(dialog)).Contains("Support Desk|http://127.0.0.1/help/desk"),
+                            () => { Answer = false; Click(dialog, "mDelete"); return true; },
+                            () => { Answer = true; Click(dialog, "mDelete"); return true; },
+                            () => Rows(dialog).Length == 1,
+                            CloseWhenIdle(dialog));
+                        dialog.Run(null);
+                        Assert.Equal(2, Messages.Count(m => m.StartsWith("Deleting this community")));
+                        Assert.Null(server.Community("Support"));
+                        Assert.Equal(new[] { "Product Help|http://127.0.0.1/help/product" }, Rows(dialog));
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void RemapSendsAddsDeletesTitlesAndReassignedLinksThenIsUpToDate()
+        {
+            Run(() =>
+            {
+                using (var server = Server(out string url))
+                {
+                    server.PulseConfiguration.SetAttributeValue("Activated", "true");
+                    string[] tabs = null, afterReassign = null;
+                    OpenServer(url + "/pulse",
+                        p => LogIn("author", "author-pass"),
+                        p => Get<ComboBox>(p, "mCommunityList").Items.Count == 3,
+                        p => { Choose(p, Get<ComboBox>(p, "mCommunityList"), i => i.Label == "Product Help"); return true; },
+                        p => Settled(p) && Get<Button>(p, "mSyncCommunity").Enabled,
+                        p => { Click(p, "mSyncCommunity"); return true; },
+                        p => Top<LiveHelpSyncDialog>() != null,
+                        p =>
+                        {
+                            var sync = Top<LiveHelpSyncDialog>();
+                            tabs = Get<TabControl>(sync, "mTabControl").TabPages.Cast<TabPage>().Select(t => t.Text).ToArray();
+                            var grid = Get<TabPage>(sync, "mAddingPage").Controls.OfType<CustomDataGridView>().Single();
+                            int row = grid.Rows.Cast<DataGridViewRow>().First(r => ((LiveHelpSyncTopic)r.Tag).Title == "Troubleshooting").Index;
+                            var cell = grid.GetCellDisplayRectangle(0, row, false);
+                            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                                .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + 2, cell.Y + 2, 0) });
+                            grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single().PerformClick();
+                            return true;
+                        },
+                        p =>
+                        {
+                            var relink = Top<LiveHelpReassignLinkDialog>();
+                            if (relink == null)
+                            {
+                                return false;
+                            }
+                            Choose(relink, Get<ComboBox>(relink, "mSyncTopicsList"), i => (i.Value as LiveHelpSyncTopic)?.Title == "Old Release Notes");
+                            Click(relink, "mOK");
+                            return true;
+                        },
+                        p => Top<LiveHelpReassignLinkDialog>() == null,
+                        p =>
+                        {
+                            var sync = Top<LiveHelpSyncDialog>();
+                            afterReassign = Get<TabControl>(sync, "mTabControl").TabPages.Cast<TabPage>().Select(t => t.Text).ToArray();
+                            Click(sync, "mOK");
+                            return true;
+                        },
+                        p => Said("Community Updated"),
+                        p => { Click(p, "mSyncCommunity"); return true; },
+                        p => Said("The community is up to date."));
+                    Assert.Equal(new[] { "New Topics: (2)", "Remove Topics: (1)", "Update Topics: (1)", "Exclude Topics: (1)" }, tabs);
+                    Assert.Equal(new[] { "New Topics: (1)", "Remove Topics: (0)", "Update Topics: (2)", "Exclude Topics: (1)" }, afterReassign);
+                    var topics = server.Community("Product Help").Elements("Topic").Select(t => (string)t.Attribute("Title") + "|" + (string)t.Attribute("Link")).OrderBy(t => t);
+                    var toc = XElement.Load(TargetFile.Replace(".target", ".toc")).Elements().Select(t => (string)t.Attribute("Title") + "|" + (string)t.Attribute("Link")).OrderBy(t => t);
+                    Assert.Equal(toc, topics);
+                    Assert.True(Said("Community Updated"));
+                }
+            });
+        }
+    }
+}
