@@ -12,7 +12,9 @@ if [ ${#need[@]} -gt 0 ]; then
 fi
 dotnet build LiveHelp.sln -nologo -v q || exit 1
 runner=$(find "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3" -name xunit.console.exe -path '*net48*' | head -n 1)
-export XDG_CONFIG_HOME=$(mktemp -d) MONO_IOMAP=all
+# A fresh home for the run: registry, password safe and documents start empty.
+unset XDG_CONFIG_HOME
+export HOME=$(mktemp -d) MONO_IOMAP=all
 log=$(mktemp)
 timeout 900 xvfb-run -a -s "-screen 0 1024x800x24" mono "$runner" tests/bin/Debug/net48/LiveHelp.Tests.dll -noshadow 2>&1 | tee "$log"
 total=$(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+' "$log" | tail -n 1)
