@@ -207,6 +207,11 @@ namespace TELTATRO.AppKit
                 {
                     continue;
                 }
+                if (c is FlowLayoutPanel flow && flow.AutoSize && flow.FlowDirection == FlowDirection.TopDown)
+                {
+                    // Mono wraps a growing top-down panel into columns instead of growing it.
+                    flow.WrapContents = false;
+                }
                 if (c is ButtonBase && !(c is CheckBox) && !(c is RadioButton))
                 {
                     c.Click += Control_Clicked;
