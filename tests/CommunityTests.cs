@@ -12,6 +12,11 @@ namespace LiveHelp.Tests
 {
     public class CommunityTests
     {
+        /// <summary>The community's element as the server lists it to the author, or null.</summary>
+        static System.Xml.XmlElement Community(string url, string name) =>
+            new Service.FeedbackExplorer.Client.ServiceClient(url + "/pulse").GetCommunities("author", "author-pass").DocumentElement
+                .ChildNodes.Cast<System.Xml.XmlElement>().FirstOrDefault(c => c.GetAttribute("Name") == name);
+
         static string[] Rows(Control dialog) =>
             Get<DataGridView>(dialog, "mCommunities").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "|" + r.Cells[1].Value).ToArray();
 
@@ -53,7 +58,7 @@ namespace LiveHelp.Tests
                         p => Top<LiveHelpManageCommunities>() == null,
                         p => { key = Text(p, "sync_attribute_LiveHelpKey"); return true; });
                     Assert.Contains("Release 2|http://127.0.0.1/help/r2", rows);
-                    Assert.Equal((string)server.Community("Release 2").Attribute("Key"), key);
+                    Assert.Equal(Community(url, "Release 2").GetAttribute("Key"), key);
                 }
             });
         }
@@ -70,7 +75,7 @@ namespace LiveHelp.Tests
                     {
                         ServiceUrl = url + "/pulse", Document = client.GetCommunities("author", "author-pass"),
                         Username = "author", Password = "author-pass", ServerVersion = 6,
-                        SelectedCommunity = (string)server.Community("Support").Attribute("Key")
+                        SelectedCommunity = Community(url, "Support").GetAttribute("Key")
                     })
                     {
                         string[] edited = null;
@@ -84,7 +89,7 @@ namespace LiveHelp.Tests
                             CloseWhenIdle(dialog));
                         dialog.Run(null);
                         Assert.Equal(2, Messages.Count(m => m.StartsWith("Deleting this community")));
-                        Assert.Null(server.Community("Support"));
+                        Assert.Null(Community(url, "Support"));
                         Assert.Equal(new[] { "Product Help|http://127.0.0.1/help/product" }, Rows(dialog));
                     }
                 }
@@ -143,7 +148,8 @@ namespace LiveHelp.Tests
                         p => Said("The community is up to date."));
                     Assert.Equal(new[] { "New Topics: (2)", "Remove Topics: (1)", "Update Topics: (1)", "Exclude Topics: (1)" }, tabs);
                     Assert.Equal(new[] { "New Topics: (1)", "Remove Topics: (0)", "Update Topics: (2)", "Exclude Topics: (1)" }, afterReassign);
-                    var topics = server.Community("Product Help").Elements("Topic").Select(t => (string)t.Attribute("Title") + "|" + (string)t.Attribute("Link")).OrderBy(t => t);
+                    var topics = new Service.FeedbackExplorer.Client.ServiceClient(url + "/pulse").GetCommunityTopics(Community(url, "Product Help").GetAttribute("Key"))
+                        .DocumentElement.ChildNodes.Cast<System.Xml.XmlElement>().Select(t => t.GetAttribute("Title") + "|" + t.GetAttribute("Link")).OrderBy(t => t);
                     var toc = XElement.Load(TargetFile.Replace(".target", ".toc")).Elements().Select(t => (string)t.Attribute("Title") + "|" + (string)t.Attribute("Link")).OrderBy(t => t);
                     Assert.Equal(toc, topics);
                     Assert.True(Said("Community Updated"));

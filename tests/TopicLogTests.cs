@@ -46,10 +46,11 @@ namespace LiveHelp.Tests
         [Fact]
         public void LogTopicInsertsEachNewRowOnceAndGetTopicsReadsThemBack()
         {
-            int before = smServer.Value.Topic.Count;
+            _ = smServer.Value;
             using (var controller = new LiveHelpKeyController("127.0.0.1," + Port, "LiveHelp"))
             {
                 controller.Connect();
+                int before = controller.GetTopics().Rows.Count;
                 TopicData first = Topic("/Content/Welcome.htm");
                 controller.LogTopic(first);
                 controller.LogTopic(Topic("/Content/Installing.htm"));

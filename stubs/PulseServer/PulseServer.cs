@@ -39,8 +39,6 @@ namespace PulseServer
         /// <summary>The Pulse licence state it reports; not activated unless set here.</summary>
         public XElement PulseConfiguration => mData.Element("PulseConfiguration");
 
-        public XElement Community(string name) => mData.Element("Communities").Elements().FirstOrDefault(c => (string)c.Attribute("Name") == name);
-
         public void Start()
         {
             mListener.Start();

@@ -34,7 +34,7 @@ namespace SqlServer
         }
 
         /// <summary>The rows of Topic, each value by column name (null for NULL).</summary>
-        public List<Dictionary<string, object>> Topic { get; } = new List<Dictionary<string, object>>();
+        readonly List<Dictionary<string, object>> mTopic = new List<Dictionary<string, object>>();
 
         public static int Main(string[] args)
         {
@@ -294,9 +294,9 @@ namespace SqlServer
                 {
                     row[smColumns.First(k => k.Name.Equals(columns[i], StringComparison.OrdinalIgnoreCase)).Name] = parameters[values[i]];
                 }
-                lock (Topic)
+                lock (mTopic)
                 {
-                    Topic.Add(row);
+                    mTopic.Add(row);
                 }
                 TokenWriter w = new TokenWriter();
                 w.Done(rpc ? (byte)0xFF : (byte)0xFD, 0x10, 0xC3, 1);
@@ -336,9 +336,9 @@ namespace SqlServer
             }
             w.Token(0x81, meta.ToArray(), false);
             List<Dictionary<string, object>> rows;
-            lock (Topic)
+            lock (mTopic)
             {
-                rows = Topic.ToList();
+                rows = mTopic.ToList();
             }
             foreach (Dictionary<string, object> row in rows)
             {
