@@ -221,10 +221,6 @@ namespace TELTATRO.AppKit
                     combo.SelectionChangeCommitted += (s, e) => Dispatch(combo, () => OnSelectedIndexChanged(combo));
                     combo.Leave += Control_TextEditingEnded;
                 }
-                else if (c is ListBox list)
-                {
-                    list.SelectedIndexChanged += (s, e) => Dispatch(list, () => OnSelectedIndexChanged(list));
-                }
                 else if (c is TextBoxBase)
                 {
                     c.Leave += Control_TextEditingEnded;
@@ -279,7 +275,7 @@ namespace TELTATRO.AppKit
             {
                 Control_Clicked(c, EventArgs.Empty);
             }
-            else if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDownList || c is ListBox)
+            else if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDownList)
             {
                 Dispatch(c, () => OnSelectedIndexChanged(c));
             }
@@ -303,13 +299,12 @@ namespace TELTATRO.AppKit
                 {
                     if (RootDialog.PropertyBag.TryGetValue(key, out string value))
                     {
-                        SetControl(c, c is CheckBox ? (object)(value == "true") : value);
+                        SetControl(c, value);
                     }
                 }
                 else
                 {
-                    object value = GetControl(c);
-                    RootDialog.PropertyBag[key] = value is bool b ? (b ? "true" : "false") : value?.ToString() ?? string.Empty;
+                    RootDialog.PropertyBag[key] = GetControlString(c);
                 }
             }
             InSetControl--;
@@ -344,10 +339,6 @@ namespace TELTATRO.AppKit
                         return item.Value;
                     }
                     return combo.DropDownStyle == ComboBoxStyle.DropDownList ? null : combo.Text;
-                case CheckBox check:
-                    return check.Checked;
-                case NumericUpDown number:
-                    return number.Value;
                 default:
                     return c.Text;
             }
@@ -374,12 +365,6 @@ namespace TELTATRO.AppKit
                     {
                         combo.Text = value?.ToString() ?? string.Empty;
                     }
-                    break;
-                case CheckBox check:
-                    check.Checked = value is bool b && b;
-                    break;
-                case NumericUpDown number:
-                    number.Value = Convert.ToDecimal(value);
                     break;
                 default:
                     c.Text = value?.ToString() ?? string.Empty;
