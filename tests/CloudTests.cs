@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -42,6 +43,7 @@ namespace LiveHelp.Tests
                 editor.Show();
                 Dialog root = editor.CreateAnalyticsDialog(out LiveHelpTargetDialogPage page);
                 string licence = null, created = null, editName = null, afterLogout = null;
+                var printed = new StringWriter();
                 int itemsAfterLogout = -1;
                 Play(() => page.Visible,
                     () => { ChooseProvider(page, LiveHelpServerType.MadCloud); return true; },
@@ -55,7 +57,15 @@ namespace LiveHelp.Tests
                     () => { Click(page, "mCentralEditKey"); return true; },
                     () => { editName = Top<EnterAnalyticsKeyNameDialog>()?.KeyName; return EnterKey("Docs v2", "Renamed"); },
                     () => Settled(page),
-                    () => { Click(root, "mOK"); return true; },
+                    () =>
+                    {
+                        TextWriter original = Console.Out;
+                        Console.SetOut(printed);
+                        Click(page, "mCentralManageKeys");
+                        Console.SetOut(original);
+                        Click(root, "mOK");
+                        return true;
+                    },
                     () => Said("The selected Flare Online license is inactive."),
                     () => { Click(page, "mCentralLogout"); return true; },
                     () =>
@@ -72,6 +82,7 @@ namespace LiveHelp.Tests
                 Assert.Equal("Docs", editName);
                 Assert.Equal("Docs v2|Renamed", keys[0].Name + "|" + keys[0].Description);
                 Assert.Equal(1, Messages.Count(m => m.Contains("already exists")));
+                Assert.Equal("Analytics page: http://localhost/licenses/1/analytics", printed.ToString().Trim());
                 Assert.Equal("", afterLogout);
                 Assert.Equal(0, itemsAfterLogout);
                 Assert.False(Cloud.IsLoggedIn);
