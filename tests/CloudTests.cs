@@ -66,7 +66,7 @@ namespace LiveHelp.Tests
                         Click(root, "mOK");
                         return true;
                     },
-                    () => Said("The selected Flare Online license is inactive."),
+                    () => Said("license is inactive."),
                     () => { Click(page, "mCentralLogout"); return true; },
                     () =>
                     {

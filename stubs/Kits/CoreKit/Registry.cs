@@ -15,7 +15,7 @@ namespace TELTATRO.CoreKit
 
     public class Registry : IDisposable
     {
-        public const string VendorKey = @"Software\MadCap Software";
+        public const string VendorKey = @"Software\TELTATRO";
 
         internal RegistryKey mKey;
 
