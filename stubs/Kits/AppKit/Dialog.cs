@@ -25,6 +25,9 @@ namespace TELTATRO.AppKit
         {
             KeyPreview = true;
             StartPosition = FormStartPosition.CenterScreen;
+            // Mono's sans font is taller than the one the designers sized for; at 7 pt the 13 to
+            // 20 pixel labels and buttons of the kit show their text.
+            Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 7f);
         }
 
         public string HelpSystemCSHID { get; set; }
