@@ -51,7 +51,6 @@ namespace TELTATRO.CloudApiKit.Domain
 {
     public enum ClaimType
     {
-        ViewLicense,
         CreateAnalyticsProfiles,
     }
 }

@@ -23,7 +23,7 @@ namespace TELTATRO.CloudApiKit.StandIn
         public bool IsLoggedIn { get; private set; }
         public Uri HostPath { get; } = new Uri("http://localhost/");
         public MadCloudModel MadCloudModel { get; } = new MadCloudModel();
-        public PermissionsMap PermissionsMap { get; } = new PermissionsMap { { 1, ClaimType.ViewLicense.ToString() }, { 2, ClaimType.CreateAnalyticsProfiles.ToString() } };
+        public PermissionsMap PermissionsMap { get; } = new PermissionsMap { { 1, ClaimType.CreateAnalyticsProfiles.ToString() } };
 
         public bool Login()
         {
