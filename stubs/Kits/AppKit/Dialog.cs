@@ -215,6 +215,14 @@ namespace TELTATRO.AppKit
                     // Mono wraps a growing top-down panel into columns instead of growing it.
                     flow.WrapContents = false;
                 }
+                if (c is GroupBox group && group.AutoSize && group.Controls.Count == 1 && group.Controls[0].AutoSize && group.Controls[0].Dock == DockStyle.Fill)
+                {
+                    // Mono sizes an auto-size group from the bounds of the child that fills it, so the
+                    // group grows by its caption on every layout; it takes the child's preferred height.
+                    Control content = group.Controls[0];
+                    group.AutoSize = false;
+                    content.Layout += (s, e) => group.Height = Math.Max(group.MinimumSize.Height, content.GetPreferredSize(new System.Drawing.Size(content.Width, 0)).Height + group.Height - content.Height);
+                }
                 if (c is ButtonBase && !(c is CheckBox) && !(c is RadioButton))
                 {
                     c.Click += Control_Clicked;
