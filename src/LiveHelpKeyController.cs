@@ -128,7 +128,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             // Create a new command- in this case, an insert command.
             dataAdapter.InsertCommand = new SqlCommand();
             dataAdapter.InsertCommand.Connection = this.Connection;
-            dataAdapter.InsertCommand.CommandText = "INSERT INTO [dbo].[Topic] ([Timestamp], [IPAddress], [TopicID], [ProjectID]) VALUES (@Timestamp, @IPAddress, @TopicID, @ProjectID)";
+            dataAdapter.InsertCommand.CommandText = "INSERT INTO [dbo].[Topic] ([Timestamp], [IPAddress], [TopicID], [ProjectID], [Referrer], [EventType]) VALUES (@Timestamp, @IPAddress, @TopicID, @ProjectID, @Referrer, @EventType)";
             dataAdapter.InsertCommand.CommandType = CommandType.Text;
 
             // Add the parameters for the InsertCommand. Specify the DbType

@@ -90,9 +90,9 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 		{
 			IEnumerable<LiveHelpSyncTopic> models = SyncTopics.Where(a => actionList.Contains(a.Action));
 
-			// Only the row count is compared, so a change that keeps the count equal (for example
-			// swapping one topic for another in the same category) leaves stale rows on screen.
-			if (models.Count() == view.Rows.Count) {
+			// The rows are redrawn unless they already hold exactly these topics, so a change that
+			// keeps the count equal (for example swapping one topic for another) is shown too.
+			if (models.Count() == view.Rows.Count && view.Rows.Cast<DataGridViewRow>().All(r => models.Contains(r.Tag as LiveHelpSyncTopic))) {
 				return; // No difference. No redrawing is necessary
 			}
 
@@ -230,7 +230,8 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 			}
 
 			// A fresh strip is built on each request so the relink command is bound to this dialog
-			// every time.
+			// every time; the previous one is released.
+			grid.ContextMenuStrip?.Dispose();
 			grid.ContextMenuStrip = CreateGridContextMenuStrip();
 		}
 

@@ -237,9 +237,10 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             if (disposing)
             {
                 components?.Dispose();
-                // The brush and fonts created in OnDialogInit are disposed here together with the
-                // designer components.
+                // The brush, fonts and tooltip created in OnDialogInit are disposed here together
+                // with the designer components.
                 mCentralKeyBrush?.Dispose();
+                mOutputAnalyticsKeyToolTip?.Dispose();
                 mCentralKeyFont?.Dispose();
                 mCentralKeyNoItemsFont?.Dispose();
             }
@@ -405,7 +406,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             sync_attribute_OutputAnalyticsKey.MouseHover += sync_attribute_OutputAnalyticsKey_MouseHover;
             sync_attribute_OutputAnalyticsKey.Height = DpiScaleHelper.GetScaledIntY(40);
             mOutputAnalyticsKeyToolTip = new ToolTip();
-            // These GDI objects are created once here and released in Dispose.
+            // These objects are created once here and released in Dispose.
             mCentralKeyFont = new Font(sync_attribute_OutputAnalyticsKey.Font, FontStyle.Bold);
             mCentralKeyNoItemsFont = new Font(sync_attribute_OutputAnalyticsKey.Font.FontFamily, 10, FontStyle.Italic);
             mCentralKeyBrush = new SolidBrush(sync_attribute_OutputAnalyticsKey.ForeColor);
@@ -1977,7 +1978,8 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                     }
                 };
 
-                if (dialog.Run(window) != DialogResult.OK)
+                // The job catches its own failure, so the dialog still ends with OK after an error.
+                if (dialog.Run(window) != DialogResult.OK || error != null)
                 {
                     if (error != null)
                     {
@@ -2354,10 +2356,12 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             {
                 if (sync_attribute_OutputAnalyticsKey.SelectedItem == null)
                 {
-                    StringFormat stringFormat = new StringFormat();
-                    stringFormat.Alignment = StringAlignment.Near;
-                    stringFormat.LineAlignment = StringAlignment.Center;
-                    e.Graphics.DrawString(S.Get(164, "Create or select an analytics key"), mCentralKeyNoItemsFont, SystemBrushes.GrayText, new Rectangle(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, cb.ItemHeight), stringFormat);
+                    using (StringFormat stringFormat = new StringFormat())
+                    {
+                        stringFormat.Alignment = StringAlignment.Near;
+                        stringFormat.LineAlignment = StringAlignment.Center;
+                        e.Graphics.DrawString(S.Get(164, "Create or select an analytics key"), mCentralKeyNoItemsFont, SystemBrushes.GrayText, new Rectangle(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, cb.ItemHeight), stringFormat);
+                    }
                 }
                 return;
             }

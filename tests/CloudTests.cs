@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using TELTATRO.AppKit;
 using TELTATRO.CloudApiKit.Helpers;
 using TELTATRO.CloudApiKit.Interfaces;
+using TELTATRO.CloudApiKit.Models.Analytics;
 using TELTATRO.CloudApiKit.Models.License;
 using TELTATRO.CloudApiKit.StandIn;
 using TELTATRO.LiveHelpFlareIntegrationKit;
@@ -30,6 +33,13 @@ namespace LiveHelp.Tests
             dialog.Description = description;
             Click(dialog, "mOK");
             return true;
+        }
+
+        /// <summary>The cloud stand-in with its keys request failing, as when the service cannot be reached.</summary>
+        class UnreachableCloud : CloudServiceStandIn, IMadCloudProvider
+        {
+            public new Task<List<AnalyticsKeyBaseModel>> GetAnalyticsKeysAsync(int licenseId) =>
+                Task.FromException<List<AnalyticsKeyBaseModel>>(new System.Net.WebException("The service cannot be reached."));
         }
 
         static string Selected(Control page) => ((Get<ComboBox>(page, "sync_attribute_OutputAnalyticsKey").SelectedItem as DialogItem)?.Value as string);
@@ -86,6 +96,26 @@ namespace LiveHelp.Tests
                 Assert.Equal("", afterLogout);
                 Assert.Equal(0, itemsAfterLogout);
                 Assert.False(Cloud.IsLoggedIn);
+            });
+        }
+
+        [Fact]
+        public void AFailedKeyDownloadIsReported()
+        {
+            Run(() =>
+            {
+                var editor = Editor();
+                var cloud = new UnreachableCloud();
+                TorbeTraContainer.Shared.Register<IMadCloudServiceProvider>(cloud);
+                TorbeTraContainer.Shared.Register<IMadCloudProvider>(cloud);
+                editor.Show();
+                Dialog root = editor.CreateAnalyticsDialog(out LiveHelpTargetDialogPage page);
+                Play(() => page.Visible,
+                    () => { ChooseProvider(page, LiveHelpServerType.MadCloud); return true; },
+                    () => Said("Unable to get Flare Online Data - "),
+                    CloseWhenIdle(root));
+                root.Run(editor);
+                Assert.True(Said("Unable to get Flare Online Data - "), string.Join(" / ", Messages));
             });
         }
 

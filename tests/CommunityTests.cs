@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -31,6 +32,57 @@ namespace LiveHelp.Tests
             edit.Url = url;
             Click(edit, "mOK");
             return true;
+        }
+
+        /// <summary>Picks the topic of that title in the open Reassign Link dialog and accepts it.</summary>
+        static bool PickLink(string title)
+        {
+            var relink = Top<LiveHelpReassignLinkDialog>();
+            if (relink == null)
+            {
+                return false;
+            }
+            Choose(relink, Get<ComboBox>(relink, "mSyncTopicsList"), i => (i.Value as LiveHelpSyncTopic)?.Title == title);
+            Click(relink, "mOK");
+            return true;
+        }
+
+        static CustomDataGridView Grid(Dialog sync, string page) => Get<TabPage>(sync, page).Controls.OfType<CustomDataGridView>().Single();
+
+        /// <summary>Runs Reassign Link on the first row of that tab, as the grid's context menu does.</summary>
+        static bool Relink(LiveHelpSyncDialog sync, string page)
+        {
+            Get<TabControl>(sync, "mTabControl").SelectedTab = Get<TabPage>(sync, page);
+            Grid(sync, page).Rows[0].Selected = true;
+            sync.OnCommand(new CommandContext(new EditReassignLinkCommand()));
+            return true;
+        }
+
+        [Fact]
+        public void RelinkingALinkedTopicAgainShowsTheCommunityTopicItFreed()
+        {
+            Run(() =>
+            {
+                var toc = new LiveHelpSyncTopic { Title = "Setup", Link = "/Setup.htm", Action = SyncAction.AddTopic };
+                var first = new LiveHelpSyncTopic { Title = "Install", Link = "/Install.htm", Action = SyncAction.DeleteTopic };
+                var second = new LiveHelpSyncTopic { Title = "Upgrade", Link = "/Upgrade.htm", Action = SyncAction.DeleteTopic };
+                using (var sync = new LiveHelpSyncDialog { SyncTopics = new List<LiveHelpSyncTopic> { toc, first, second } })
+                {
+                    object[] removing = null;
+                    Play(() => sync.Visible,
+                        () => Relink(sync, "mAddingPage"),
+                        () => PickLink("Install"),
+                        () => Top<LiveHelpReassignLinkDialog>() == null && Relink(sync, "mUpdatingPage"),
+                        () => PickLink("Upgrade"),
+                        () => Top<LiveHelpReassignLinkDialog>() == null,
+                        () => { removing = Grid(sync, "mRemovingPage").Rows.Cast<DataGridViewRow>().Select(r => r.Tag).ToArray(); return true; },
+                        CloseWhenIdle(sync));
+                    sync.Run(null);
+                    Assert.Equal(SyncAction.SyncTopic, toc.Action);
+                    Assert.Same(second, toc.OriginalTopic);
+                    Assert.Equal(new object[] { first }, removing);
+                }
+            });
         }
 
         [Fact]
@@ -116,7 +168,7 @@ namespace LiveHelp.Tests
                         {
                             var sync = Top<LiveHelpSyncDialog>();
                             tabs = Get<TabControl>(sync, "mTabControl").TabPages.Cast<TabPage>().Select(t => t.Text).ToArray();
-                            var grid = Get<TabPage>(sync, "mAddingPage").Controls.OfType<CustomDataGridView>().Single();
+                            var grid = Grid(sync, "mAddingPage");
                             int row = grid.Rows.Cast<DataGridViewRow>().First(r => ((LiveHelpSyncTopic)r.Tag).Title == "Troubleshooting").Index;
                             var cell = grid.GetCellDisplayRectangle(0, row, false);
                             typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -124,17 +176,7 @@ namespace LiveHelp.Tests
                             grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single().PerformClick();
                             return true;
                         },
-                        p =>
-                        {
-                            var relink = Top<LiveHelpReassignLinkDialog>();
-                            if (relink == null)
-                            {
-                                return false;
-                            }
-                            Choose(relink, Get<ComboBox>(relink, "mSyncTopicsList"), i => (i.Value as LiveHelpSyncTopic)?.Title == "Old Release Notes");
-                            Click(relink, "mOK");
-                            return true;
-                        },
+                        p => PickLink("Old Release Notes"),
                         p => Top<LiveHelpReassignLinkDialog>() == null,
                         p =>
                         {

@@ -61,8 +61,8 @@ namespace LiveHelp.Tests
                 Assert.Equal(new DateTime(2026, 12, 13, 10, 30, 15), rows[0]["Timestamp"]);
                 Assert.Equal("10.1.2.3", rows[0]["IPAddress"]);
                 Assert.Equal("Sample", rows[1]["ProjectID"]);
-                Assert.Equal(DBNull.Value, rows[0]["Referrer"]);
-                Assert.Equal(DBNull.Value, rows[0]["EventType"]);
+                Assert.Equal("http://127.0.0.1/", rows[0]["Referrer"]);
+                Assert.Equal(2, rows[1]["EventType"]);
             }
         }
 
