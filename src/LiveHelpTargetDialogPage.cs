@@ -1097,16 +1097,16 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             {
                 if (file.Users != null && file.Users.ChildNodes.Count > 0)
                 {
-                    StringList administors = new StringList(',', false);
+                    StringList administrators = new StringList(',', false);
                     foreach (XmlNode userNode in file.Users.ChildNodes)
                     {
                         string address = userNode.GetAttributeString("EmailAddress", string.Empty, true);
                         if (!string.IsNullOrEmpty(address))
                         {
-                            administors.Add(address);
+                            administrators.Add(address);
                         }
                     }
-                    sb.AppendLine(S.Get(7, "Administrators") + ": " + administors);
+                    sb.AppendLine(S.Get(7, "Administrators") + ": " + administrators);
                 }
                 else
                 {
@@ -2073,7 +2073,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                     return;
                 }
 
-                EditAnlayticsKey(MadCloudProvider, window, key);
+                EditAnalyticsKey(MadCloudProvider, window, key);
             }
             else if (option == ManageKeysOption.Delete)
             {
@@ -2169,7 +2169,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
         /// Sends the new name and description only when something changed. The cached model is
         /// updated in place after the server succeeds.
         /// </summary>
-        private void EditAnlayticsKey(IMadCloudProvider provider, IWin32Window window, AnalyticsKeyBaseModel existingKey)
+        private void EditAnalyticsKey(IMadCloudProvider provider, IWin32Window window, AnalyticsKeyBaseModel existingKey)
         {
             string keyName = existingKey.Name;
             string description = existingKey.Description;
