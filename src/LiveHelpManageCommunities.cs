@@ -75,7 +75,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             this.mDelete.Text = S.Get(75, "Delete");
             this.Text = S.Get(77, "Manage Communities");
             this.mNameColumn.HeaderText = S.Get(125, "Name");
-            this.Url.HeaderText = S.Get(142, "Published Url");
+            this.mUrlColumn.HeaderText = S.Get(142, "Published Url");
             this.mCancel.Text = TELTATRO.AppKit.SharedStrings.DialogCancel;
             this.mEdit.Text = TELTATRO.AppKit.SharedStrings.Edit;
         }
@@ -442,7 +442,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             this.mEdit = new System.Windows.Forms.Button();
             this.mCancel = new System.Windows.Forms.Button();
             this.mNameColumn = new TELTATRO.AppKit.DataGridViewTextBoxColumnEx();
-            this.Url = new TELTATRO.AppKit.DataGridViewTextBoxColumnEx();
+            this.mUrlColumn = new TELTATRO.AppKit.DataGridViewTextBoxColumnEx();
             this.mFillerColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.mCommunities)).BeginInit();
@@ -473,7 +473,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             this.mCommunities.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.mCommunities.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.mNameColumn,
-            this.Url,
+            this.mUrlColumn,
             this.mFillerColumn});
             this.mCommunities.Location = new System.Drawing.Point(10, 20);
             this.mCommunities.Name = "mCommunities";
@@ -543,12 +543,12 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             this.mNameColumn.ReadOnly = true;
             this.mNameColumn.DeviceIndependentWidth = 180;
             // 
-            // Url
+            // mUrlColumn
             // 
-            this.Url.HeaderText = "Published Url";
-            this.Url.Name = "Url";
-            this.Url.ReadOnly = true;
-            this.Url.DeviceIndependentWidth = 280;
+            this.mUrlColumn.HeaderText = "Published Url";
+            this.mUrlColumn.Name = "mUrlColumn";
+            this.mUrlColumn.ReadOnly = true;
+            this.mUrlColumn.DeviceIndependentWidth = 280;
             // 
             // mFillerColumn
             // 
@@ -585,7 +585,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
         private System.Windows.Forms.Button mDelete;
         private System.Windows.Forms.Button mEdit;
         private TELTATRO.AppKit.DataGridViewTextBoxColumnEx mNameColumn;
-        private TELTATRO.AppKit.DataGridViewTextBoxColumnEx Url;
+        private TELTATRO.AppKit.DataGridViewTextBoxColumnEx mUrlColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn mFillerColumn;
         private System.Windows.Forms.Button mCancel;
     }

@@ -34,8 +34,8 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 		DataGridViewTextBoxColumn mAddingPathColumn;
 		DataGridViewTextBoxColumn mRemovingTitleColumn;
 		DataGridViewTextBoxColumn mRemovingPathColumn;
-		DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
-		DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+		DataGridViewTextBoxColumn mExcludedTitleColumn;
+		DataGridViewTextBoxColumn mExcludedPathColumn;
 		Label mRemovingLabel;
 		Label mUpdatingLabel;
 		Label mExcludingLabel;
@@ -70,8 +70,8 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 			mExcludingLabel.Text = S.Get(122, "The following topics are excluded and will not be updated on the selected TorbeTra Pulse community.");
 			mUpdatingLabel.Text = S.Get(121, "The following topics have updates that will be sent to the selected TorbeTra Pulse community.\r\n");
 
-			dataGridViewTextBoxColumn2.HeaderText = S.Get(134, "Path"); 
-			dataGridViewTextBoxColumn1.HeaderText = S.Get(133, "Title"); 
+			mExcludedPathColumn.HeaderText = S.Get(134, "Path"); 
+			mExcludedTitleColumn.HeaderText = S.Get(133, "Title"); 
 
 			mUpdatingPathColumn.HeaderText = S.Get(132, "Path");
 			mUpdatingTitleColumn.HeaderText = S.Get(131, "Title");
@@ -470,8 +470,8 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 			mExcludedPage = new TabPage();
 			mExcludingLabel = new Label();
 			mExcludedGrid = new DataGridViewEx();
-			dataGridViewTextBoxColumn1 = new DataGridViewTextBoxColumnEx();
-			dataGridViewTextBoxColumn2 = new DataGridViewTextBoxColumnEx();
+			mExcludedTitleColumn = new DataGridViewTextBoxColumnEx();
+			mExcludedPathColumn = new DataGridViewTextBoxColumnEx();
 			mTabControl.SuspendLayout();
 			mAddingPage.SuspendLayout();
 			((ISupportInitialize)mAddingGridHolder).BeginInit();
@@ -716,8 +716,8 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 			mExcludedGrid.BackgroundColor = Color.White;
 			mExcludedGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 			mExcludedGrid.Columns.AddRange(new DataGridViewColumn[] {
-				dataGridViewTextBoxColumn1,
-				dataGridViewTextBoxColumn2
+				mExcludedTitleColumn,
+				mExcludedPathColumn
 			});
 			mExcludedGrid.Location = new Point(6, 92);
 			mExcludedGrid.MultiSelect = false;
@@ -728,18 +728,18 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 			mExcludedGrid.Size = new Size(631, 214);
 			mExcludedGrid.TabIndex = 1;
 			// 
-			// dataGridViewTextBoxColumn1
+			// mExcludedTitleColumn
 			// 
-			dataGridViewTextBoxColumn1.HeaderText = "Title";
-			dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
-			dataGridViewTextBoxColumn1.ReadOnly = true;
+			mExcludedTitleColumn.HeaderText = "Title";
+			mExcludedTitleColumn.Name = "mExcludedTitleColumn";
+			mExcludedTitleColumn.ReadOnly = true;
 			// 
-			// dataGridViewTextBoxColumn2
+			// mExcludedPathColumn
 			// 
-			dataGridViewTextBoxColumn2.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			dataGridViewTextBoxColumn2.HeaderText = "Path";
-			dataGridViewTextBoxColumn2.Name = "dataGridViewTextBoxColumn2";
-			dataGridViewTextBoxColumn2.ReadOnly = true;
+			mExcludedPathColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+			mExcludedPathColumn.HeaderText = "Path";
+			mExcludedPathColumn.Name = "mExcludedPathColumn";
+			mExcludedPathColumn.ReadOnly = true;
 			// 
 			// LiveHelpSyncDialog
 			// 

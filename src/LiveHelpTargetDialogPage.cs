@@ -1950,12 +1950,12 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                     {
                         LicenseSimpleModel license = MadCloudProvider.MadCloudModel.License;
 
-                        Task<List<PermissionModel>> task = cloudEditor.MadCloudProvider.GetUserPermissionsForLicense(MadCloudProvider.MadCloudModel.License.Id);
+                        Task<List<PermissionModel>> permissionsTask = cloudEditor.MadCloudProvider.GetUserPermissionsForLicense(MadCloudProvider.MadCloudModel.License.Id);
                         // Waiting on the tasks inside the background job keeps the UI thread free.
                         // Task.Wait wraps failures in an AggregateException, whose message is what
                         // gets reported.
-                        task.Wait();
-                        List<PermissionModel> permissions = task.Result;
+                        permissionsTask.Wait();
+                        List<PermissionModel> permissions = permissionsTask.Result;
                         if (permissions != null)
                         {
                             UserPermissions userPermissions = new UserPermissions();
@@ -1963,10 +1963,10 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                             licensePermissionCache.Add(license.Id, userPermissions);
                         }
 
-                        Task<List<AnalyticsKeyBaseModel>> task2 = cloudEditor.MadCloudProvider.GetAnalyticsKeysAsync(license.Id);
-                        task2.Wait();
+                        Task<List<AnalyticsKeyBaseModel>> keysTask = cloudEditor.MadCloudProvider.GetAnalyticsKeysAsync(license.Id);
+                        keysTask.Wait();
 
-                        List<AnalyticsKeyBaseModel> keys = task2.Result;
+                        List<AnalyticsKeyBaseModel> keys = keysTask.Result;
                         if (keys != null)
                         {
                             analyticsKeysCache.Add(license.Id, keys);
@@ -2525,12 +2525,12 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 
         private void sync_attribute_OutputAnalyticsKey_MouseHover(object sender, EventArgs e)
         {
-            if (!(sender is ComboBox item) || item.SelectedItem == null)
+            if (!(sender is ComboBox comboBox) || comboBox.SelectedItem == null)
             {
                 return;
             }
 
-            if (!(item.SelectedItem is DialogItem dialogItem) || string.IsNullOrEmpty(dialogItem.Label))
+            if (!(comboBox.SelectedItem is DialogItem dialogItem) || string.IsNullOrEmpty(dialogItem.Label))
             {
                 return;
             }
@@ -2573,24 +2573,24 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 
             // Hovering only shows the tooltip while the list is closed; DrawItem handles the open
             // list.
-            if (!item.DroppedDown)
+            if (!comboBox.DroppedDown)
             {
-                this.mOutputAnalyticsKeyToolTip.Show(toolTip, item);
+                this.mOutputAnalyticsKeyToolTip.Show(toolTip, comboBox);
             }
         }
 
         private string TruncateKeyDescription(AnalyticsKeyBaseModel key)
         {
-            string toolTip = GetKeyDescription(key);
+            string description = GetKeyDescription(key);
 
             // Example: a 50-character text becomes its first 42 characters plus "...", which is 45
             // in total.
-            if (toolTip.Length > smTruncateStringLength)
+            if (description.Length > smTruncateStringLength)
             {
-                toolTip = toolTip.Substring(0, Math.Min(toolTip.Length, smTruncateStringLength - 3)) + "...";
+                description = description.Substring(0, Math.Min(description.Length, smTruncateStringLength - 3)) + "...";
             }
 
-            return toolTip;
+            return description;
         }
 
         private string GetKeyDescription(AnalyticsKeyBaseModel key)
@@ -2603,14 +2603,14 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 
         private string TruncateKeyName(AnalyticsKeyBaseModel key)
         {
-            string toolTip = GetKeyName(key);
+            string name = GetKeyName(key);
 
-            if (toolTip.Length > smTruncateStringLength)
+            if (name.Length > smTruncateStringLength)
             {
-                toolTip = toolTip.Substring(0, Math.Min(toolTip.Length, smTruncateStringLength - 3)) + "...";
+                name = name.Substring(0, Math.Min(name.Length, smTruncateStringLength - 3)) + "...";
             }
 
-            return toolTip;
+            return name;
         }
 
         private string GetKeyName(AnalyticsKeyBaseModel key)
