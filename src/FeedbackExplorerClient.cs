@@ -66,8 +66,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                 licenseDataKey.GetAttributeString("LicenseKey");
                 // The license key read above does not affect the result; only the file check does.
                 var path = GetPath();
-                var pathExists = path.DoesFileExist();
-                var installed = pathExists;
+                var installed = path.DoesFileExist();
 
                 if (!installed)
                 {
@@ -134,8 +133,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 
         public static IUrl GetPath()
         {
-            var path = Registry.GetMadCapApplicationPath("FeedbackExplorer");
-            return path;
+            return Registry.GetMadCapApplicationPath("FeedbackExplorer");
         }
 
         public static string GetTopicId(string key, string version, string path)

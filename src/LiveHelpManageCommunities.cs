@@ -343,8 +343,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             List<string> communities = new List<string>();
             foreach (DataGridViewRow row in this.mCommunities.SelectedRows)
             {
-                string name = ((string)row.Cells[0].Value);
-                string liveHelpKey = ((string)row.Tag);
+                string liveHelpKey = (string)row.Tag;
 
                 communities.Add(liveHelpKey);
             }

@@ -191,7 +191,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 			else if (mTabControl.SelectedTab == mExcludedPage)
 			{
 				grid = mExcludedGrid;
-				actions.Add((SyncAction.None));
+				actions.Add(SyncAction.None);
 			}
 
 			ShowTopics(grid, actions);

@@ -178,8 +178,6 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
         /// </summary>
         public bool ShouldDownloadCentralData => CentralProvider?.MadCloudProvider != null
             && this.AnalyticsServer == LiveHelpServerType.MadCloud
-            && this.mCentralAnalyticsKeyCache.Count == 0
-            && this.mCentralAnalyticsKeyCache.Count == 0
             && this.mCentralAnalyticsKeyCache.Count == 0;
 
         /// <summary>
@@ -228,7 +226,6 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
             mCentralCreateKey.Text = SharedStrings.DialogCreate;
             mCentralEditKey.Text = SharedStrings.Edit;
             mCentralManageKeys.Text = S.Get(171, "Manage Keys");
-            Text = S.Get(172, "Analytics");
             Text = S.Get(180, "Analytics");
         }
 
@@ -748,7 +745,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                     Editor editor = FindCallerEditor();
                     if (editor != null && editor is PropertiesEditor)
                     {
-                        string outputType = ((editor as PropertiesEditor).Document.DocumentElement).GetAttributeString("Type", string.Empty, true);
+                        string outputType = (editor as PropertiesEditor).Document.DocumentElement.GetAttributeString("Type", string.Empty, true);
                         if (outputType == "DotNetHelp" || outputType == "HtmlHelp")
                         {
                             UA.ReportException(S.Get(91, "TorbeTra Pulse is not currently supported with this target type."));
@@ -1071,7 +1068,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                 SetControl(mCommunityList, liveHelpKey);
             }
 
-            if (String.IsNullOrEmpty((GetControlString(mCommunityList))))
+            if (String.IsNullOrEmpty(GetControlString(mCommunityList)))
             {
                 SetControl(mCommunityList, "$default$");
                 if (!string.IsNullOrEmpty(sync_attribute_LiveHelpKey.Text))
@@ -1699,7 +1696,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                     }
                 }
                 // Dictionary order: project topics first, then server-only deletes.
-                syncObjects.AddRange(allSync.Values.ToList());
+                syncObjects.AddRange(allSync.Values);
             }
             return true;
         }
@@ -2129,7 +2126,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
                 this.mCentralAnalyticsKeyCache.Add(licenseId, keys);
             }
 
-            if (keys.Count > 0 && keys.Cast<AnalyticsKeyBaseModel>().Where(key => key.Name == keyName).FirstOrDefault() != null)
+            if (keys.Count > 0 && keys.Where(key => key.Name == keyName).FirstOrDefault() != null)
             {
                 string format = S.Get(143, "A key with the name {0} already exists. Try a new name.");
                 string message = String.Format(format, keyName);
@@ -2307,7 +2304,7 @@ namespace TELTATRO.LiveHelpFlareIntegrationKit
 
             if (selected != null)
             {
-                selectedItem = sync_attribute_OutputAnalyticsKey.Items.Cast<DialogItem>().Where<DialogItem>(item => (string)item.Value == selected.OutputKey.ToString()).FirstOrDefault();
+                selectedItem = sync_attribute_OutputAnalyticsKey.Items.Cast<DialogItem>().Where(item => (string)item.Value == selected.OutputKey.ToString()).FirstOrDefault();
             }
 
             sync_attribute_OutputAnalyticsKey.SelectedItem = selectedItem;
